@@ -92,16 +92,16 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Blue counts for player 1 and red for player 2; any other colour changes no score but still
+    /// Red counts for player 1 and blue for player 2; any other colour changes no score but still
     /// rewrites both labels.
     /// </summary>
     public void ScoreUpdate(Color color)
     {
-        if(color == Color.blue)
+        if(color == Color.red)
         {
             ScoreP1++;
         }
-        else if(color == Color.red)
+        else if(color == Color.blue)
         {
             ScoreP2++;
         }
