@@ -87,9 +87,9 @@ public class Controller : MonoBehaviour
 
         transform.rotation = Quaternion.LookRotation(camforw, Vector3.up);
 
-        float rad = (float)(Mathf.Atan2(tV, tH));
+        float rad = (float)(Mathf.Atan2(tH, tV));
 
-        // This yaw is the one that stays. Stick right gives 0 degrees and stick up gives 90. A
+        // This yaw is the one that stays. Stick right gives 90 degrees and stick up gives 0. A
         // released stick gives Atan2(0,0)=0.
         this.transform.rotation = Quaternion.Euler(0, rad*Mathf.Rad2Deg, 0);
     }

@@ -84,9 +84,9 @@ public class GameManager : MonoBehaviour
             }
 
         }
-        // Example: 75.4 seconds gives minutes 1 and seconds 15.4, shown as "1:15".
+        // Example: 75.4 seconds gives minutes 1 and seconds 15, shown as "1:15".
         float minutes = Mathf.Floor(m_gameTime / 60);//Changing the timer in to minutes and seconds
-        float seconds = m_gameTime % 60;
+        float seconds = Mathf.Floor(m_gameTime % 60);
 
         timer_txt.text = string.Format("{0:0}:{1:00}", minutes, seconds);//Update the timer in the UI
     }

@@ -32,6 +32,7 @@ public class TimerPanel : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
+        m_timer = 5.0f;
         m_panel.SetActive(true);
     }
 }

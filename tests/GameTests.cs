@@ -89,14 +89,14 @@ public class LevelTests
     {
         Host.Start("1");
         Text timer = Host.Find("Timer").GetComponent<Text>();
-        Host.Step("39");
+        Host.Step("38.9");
         Assert.Equal("0:21", timer.text);
         Assert.Equal(Color.white, timer.color);
         Host.Step("2");
         Assert.Equal(Color.red, timer.color);
         Assert.Equal(1.4f, timer.transform.localScale.x);
         GameManager round = Object.FindObjectOfType<GameManager>();
-        Host.Step("19.1");
+        Host.Step("19.2");
         Assert.Equal("0:00", timer.text);
         Assert.Equal("Draw!", Label("Message"));
         Assert.Equal("Score: 0", Label("ScoreP1"));
@@ -120,7 +120,7 @@ public class LevelTests
         Assert.Equal(-1f, player.transform.position.x, 3);
         Host.Step("0.1");
         Assert.False(player.GetComponent<Animator>().GetBool("IsWalking"));
-        Host.Step("0.1 VerticalR1=1");
+        Host.Step("0.1 HorizontalR1=1");
         Assert.Equal(90f, Host.Yaw(player.transform));
         Host.Step("0.1 Fire1Player1");
         Assert.True(longTorch.activeSelf);
