@@ -80,14 +80,14 @@ public class Controller : MonoBehaviour
 
         Vector3 forward = m_mainCamera.transform.rotation * new Vector3(tH, 0, tV);
 
-        var oop = transform.position + Vector3.ProjectOnPlane(forward, Vector3.up).normalized;
+        var lookPoint = transform.position + Vector3.ProjectOnPlane(forward, Vector3.up).normalized;
 
-        var lol = transform.InverseTransformDirection(oop);
+        var localLookPoint = transform.InverseTransformDirection(lookPoint);
    
 
         transform.rotation = Quaternion.LookRotation(camforw, Vector3.up);
 
-        float rad = (float)(Mathf.Atan2(tH, tV));
+        float rad = Mathf.Atan2(tH, tV);
 
         // This yaw is the one that stays. Stick right gives 90 degrees and stick up gives 0. A
         // released stick gives Atan2(0,0)=0.
