@@ -53,7 +53,7 @@ public class HighlightNearestFace : MonoBehaviour
 		if(nearest != null)
 			target.SetFaceColor(nearest, Color.white );
 
-		int tris = target.faces.Length;
+		int faceCount = target.faces.Length;
 
         float minDist = Mathf.Infinity;
 
@@ -62,7 +62,7 @@ public class HighlightNearestFace : MonoBehaviour
 
 		// find nearest quad - 'brute' method.  could be accelerated by partitioning faces
 		// by geometry on startup.
-		for(int i = 0; i < tris; i++)
+		for(int i = 0; i < faceCount; i++)
 		{
 			// Face centers are in object space, which is why the position was converted first.
 			float dist = Vector3.Distance(cachedPosition, FaceCenter(target, target.faces[i]));
@@ -94,11 +94,11 @@ public class HighlightNearestFace : MonoBehaviour
 			center.z += verts[i].z;
 		}
 
-		float iv = face.distinctIndices.Length;
+		float vertexCount = face.distinctIndices.Length;
 
-		center.x /= iv;
-		center.y /= iv;
-		center.z /= iv;
+		center.x /= vertexCount;
+		center.y /= vertexCount;
+		center.z /= vertexCount;
 
 		return center;
 	}

@@ -15,14 +15,14 @@ namespace ProBuilder2.Examples
 			pb = pb_ShapeGenerator.CubeGenerator(Vector3.one);
 
 			// store the number of shared vertex groups
-			int faceCount = pb.sharedIndices.Length;
+			int groupCount = pb.sharedIndices.Length;
 			
 			// Create a color array that is all hues
-			Color[] hues = new Color[faceCount];
+			Color[] hues = new Color[groupCount];
 			// Hues are spread evenly and never reach 360, so none repeat. With 8 groups they are
 			// 0, 45, 90 ... 315 degrees.
-			for(int i = 0; i < faceCount; i++)
-				hues[i] = HSVtoRGB( ((float)i/(float)faceCount) * 360f, 1f, 1f);
+			for(int i = 0; i < groupCount; i++)
+				hues[i] = HSVtoRGB( ((float)i/groupCount) * 360f, 1f, 1f);
 			
 			// color the cube
 			Color[] colors = pb.colors;			
