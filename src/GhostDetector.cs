@@ -44,7 +44,7 @@ public class GhostDetector : MonoBehaviour
         if(other.gameObject.tag == "Ghost")
         {
             // Only the latest figure entered is remembered, so OnDisable reverts that one alone.
-            m_actualGhost = other.GetComponent<Ghost>(); ;
+            m_actualGhost = other.GetComponent<Ghost>();
             other.GetComponent<Ghost>().SetChange(true);
             other.GetComponent<Ghost>().UpdateTargetColor(m_colorPlayer);
         }
